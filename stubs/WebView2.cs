@@ -1,4 +1,4 @@
-// A plain stand-in for the WebView2 runtime and its WinForms control, compiled only off Windows: it
+// A stand-in for the WebView2 runtime and its WinForms control, compiled only off Windows: it
 // renders nothing. RequestPermission and RequestNewWindow play the page's side.
 using System;
 using System.IO;
@@ -51,13 +51,9 @@ namespace Microsoft.Web.WebView2.Core
             Raise(NavigationCompleted, completed);
         }
 
-        public CoreWebView2PermissionRequestedEventArgs RequestPermission() {
-            return Raise(PermissionRequested, new CoreWebView2PermissionRequestedEventArgs());
-        }
+        public CoreWebView2PermissionRequestedEventArgs RequestPermission() => Raise(PermissionRequested, new CoreWebView2PermissionRequestedEventArgs());
 
-        public CoreWebView2NewWindowRequestedEventArgs RequestNewWindow(string uri) {
-            return Raise(NewWindowRequested, new CoreWebView2NewWindowRequestedEventArgs { Uri = uri });
-        }
+        public CoreWebView2NewWindowRequestedEventArgs RequestNewWindow(string uri) => Raise(NewWindowRequested, new CoreWebView2NewWindowRequestedEventArgs { Uri = uri });
 
         private T Raise<T>(EventHandler<T> handler, T args) {
             handler?.Invoke(this, args);
