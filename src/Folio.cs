@@ -61,7 +61,7 @@ internal class Folio : Form
                     }
                 };
                 web.CoreWebView2.NavigationCompleted += (s, e) => {
-                    if (!e.IsSuccess) {
+                    if (!e.IsSuccess && e.WebErrorStatus != CoreWebView2WebErrorStatus.OperationCanceled) {
                         MessageBox.Show("Folio could not load. Connect to the internet for your first sign-in. After the workspace is cached, your notes are available offline.", "Folio");
                     }
                 };

@@ -1,5 +1,4 @@
-// A stand-in for the WebView2 runtime and its WinForms control, compiled only off Windows: it
-// renders nothing. RequestPermission and RequestNewWindow play the page's side.
+// A WebView2 stand-in, compiled only off Windows: it renders nothing.
 using System;
 using System.IO;
 using System.Net;
@@ -9,6 +8,8 @@ using System.Windows.Forms;
 namespace Microsoft.Web.WebView2.Core
 {
     public enum CoreWebView2PermissionState { Default, Deny }
+
+    public enum CoreWebView2WebErrorStatus { Unknown, OperationCanceled }
 
     public class CoreWebView2Environment
     {
@@ -26,7 +27,7 @@ namespace Microsoft.Web.WebView2.Core
 
     public class CoreWebView2NavigationStartingEventArgs { public string Uri { get; set; } public bool Cancel { get; set; } }
 
-    public class CoreWebView2NavigationCompletedEventArgs { public bool IsSuccess { get; set; } }
+    public class CoreWebView2NavigationCompletedEventArgs { public bool IsSuccess { get; set; } public CoreWebView2WebErrorStatus WebErrorStatus { get; set; } }
 
     public class CoreWebView2
     {
@@ -38,12 +39,11 @@ namespace Microsoft.Web.WebView2.Core
         public event EventHandler<CoreWebView2NavigationCompletedEventArgs> NavigationCompleted;
 
         public async void Navigate(string uri) {
-            if (Raise(NavigationStarting, new CoreWebView2NavigationStartingEventArgs { Uri = uri }).Cancel) {
-                return;
-            }
-            Source = uri;
             var completed = new CoreWebView2NavigationCompletedEventArgs();
-            try {
+            if (Raise(NavigationStarting, new CoreWebView2NavigationStartingEventArgs { Uri = uri }).Cancel) {
+                completed.WebErrorStatus = CoreWebView2WebErrorStatus.OperationCanceled;
+            } else try {
+                Source = uri;
                 (await WebRequest.Create(uri).GetResponseAsync()).Close();
                 completed.IsSuccess = true;
             } catch (WebException) {
